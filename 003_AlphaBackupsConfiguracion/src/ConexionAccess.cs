@@ -1,0 +1,58 @@
+using System;
+using System.Configuration;
+using System.ComponentModel;
+
+namespace Alpha.Backups.Configuracion
+{
+    [Serializable]
+    public enum TipoConexionAccess
+    {
+        Sintia,
+        Facturacion,
+        Otro
+    }
+
+    /// <summary>
+    /// Access database entry. NombreDB is also its key inside ConexionesAccess.
+    /// </summary>
+    public class ConexionAccess : ConfigurationElement, IConexion
+    {
+        #region PropertyChanged
+        public event PropertyChangedEventHandler PropertyChanged;
+        #endregion
+
+        [ConfigurationProperty("nombreDb", IsRequired=true)]
+        public string NombreDB
+        {
+            get { return (string)base["nombreDb"]; }
+            set 
+            { 
+                base["nombreDb"] = value;
+                // Raises "DisplayText", not "NombreDB", so bound labels showing this entry refresh
+                // after a rename.
+                if (this.PropertyChanged != null) this.PropertyChanged(this, new PropertyChangedEventArgs("DisplayText"));
+            }
+        }
+        
+        [ConfigurationProperty("rutaArchivo", IsRequired = true)]
+        public string RutaArchivo
+        {
+            get { return (string)base["rutaArchivo"]; }
+            set { base["rutaArchivo"] = value; }
+        }
+
+        [ConfigurationProperty("tipo", IsRequired = false)]
+        public TipoConexionAccess Tipo
+        {
+            get
+            {
+                // Falls back to Otro whenever the stored value is null.
+                if (base["tipo"] == null)
+                    return TipoConexionAccess.Otro;
+                
+                return (TipoConexionAccess)( base["tipo"]);
+            }
+            set { base["tipo"] = value; }
+        }
+    }
+}
