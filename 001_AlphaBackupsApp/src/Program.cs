@@ -33,7 +33,7 @@ namespace Alpha.Backups.App
                     nombreBackupFecha = DateTime.Now.ToString("dddd").ToUpper();
                 }
 
-                foreach (var conexionSql in config.ConexionesSql)
+                foreach (ConexionSql conexionSql in config.ConexionesSql)
                 {
                     // Each database has its own try block, so one failure logs and alerts without
                     // stopping the others or the Access step.
@@ -106,7 +106,7 @@ namespace Alpha.Backups.App
                             foreach (var conexion in conexionesPath)
                             {
                                 string rutaDB = conexion.RutaArchivo;
-                                if (conexionesPath.Key == TipoConexionAccess.ConexionDatosSintia)
+                                if (conexionesPath.Key == TipoConexionAccess.Sintia)
                                 {
                                     string rutaVS = Path.Combine(rutaVirtualStore, "Sintia", "DB", Path.GetFileName(conexion.RutaArchivo));
                                     // The VirtualStore copy is taken when the configured file is
@@ -117,7 +117,7 @@ namespace Alpha.Backups.App
                                         rutaDB = rutaVS;
                                     }
                                 }
-                                else if (conexionesPath.Key == TipoConexionAccess.ConfiguracionFacturacion)
+                                else if (conexionesPath.Key == TipoConexionAccess.Facturacion)
                                 {
                                     string rutaVS = Path.Combine(rutaVirtualStore, "Facturacion", "db", Path.GetFileName(conexion.RutaArchivo));
                                     if (!File.Exists(rutaDB) || (File.Exists(rutaVS) && File.GetLastWriteTime(rutaDB) < File.GetLastWriteTime(rutaVS)))
