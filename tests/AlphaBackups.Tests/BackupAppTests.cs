@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -17,6 +18,28 @@ namespace Alpha.Backups.Tests
                 using (var lector = new StreamReader(zip.GetInputStream(zip.GetEntry(entrada))))
                     return lector.ReadToEnd();
             }
+        }
+
+        [Fact]
+        public void SqlUnBakPorBaseDeDatosYLaQueNoExisteSeRegistraYSeAvisa()
+        {
+            var programa = new ProgramaBackups();
+            string ventas = programa.Archivo("datos/ventas.mdf", "ventas " + Guid.NewGuid());
+            string compras = programa.Archivo("datos/compras.mdf", "compras " + Guid.NewGuid());
+            int puerto = ProgramaBackups.PuertoLibre();
+            var sqlServer = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SqlServer.exe") + "\" " + puerto + " \"" + Path.GetDirectoryName(ventas) + "\" sintiaw secreto") { UseShellExecute = false, RedirectStandardOutput = true });
+            sqlServer.StandardOutput.ReadLine();
+            var servidorSmtp = programa.ServidorSmtp();
+            string conexion = "<conexion nombreDb=\"{0}\" servidor=\"127.0.0.1," + puerto + "\" autenticacionWindows=\"false\" password=\"secreto\" />";
+
+            programa.Ejecutar("<conexionesSql>" + string.Format(conexion, "ventas") + string.Format(conexion, "noexiste") + string.Format(conexion, "compras") + "</conexionesSql>");
+
+            sqlServer.Kill();
+            servidorSmtp.Kill();
+            Assert.Equal(File.ReadAllBytes(ventas), File.ReadAllBytes(Path.Combine(programa.Carpeta, "ventas-" + ProgramaBackups.Dia + ".bak")));
+            Assert.Equal(File.ReadAllBytes(compras), File.ReadAllBytes(Path.Combine(programa.Carpeta, "compras-" + ProgramaBackups.Dia + ".bak")));
+            Assert.Contains("ERROR Error al hacer backup en base de datos noexiste en servidor 127.0.0.1," + puerto + " System.Data.SqlClient.SqlException (0x80131904): Database 'noexiste' does not exist.", programa.Log);
+            Assert.Contains("Subject: Error al realizar backup de la base de datos en equipo EQUIPO-PRUEBA", servidorSmtp.StandardOutput.ReadToEnd());
         }
 
         [Fact]
