@@ -54,5 +54,13 @@ namespace Alpha.Backups.Configuracion
             }
             set { base["tipo"] = value; }
         }
+
+        /// <summary>
+        /// Lets lists and combo boxes show the database name.
+        /// </summary>
+        public override string ToString()
+        {
+            return this.NombreDB;
+        }
     }
 }

@@ -66,13 +66,18 @@ namespace Alpha.Backups.Tests
             return ruta;
         }
 
-        public int Ejecutar(string conexiones)
+        public void Configurar(string conexiones)
         {
             File.WriteAllText(Path.Combine(App, "AlphaBackupsApp.exe.config"), @"<configuration>
   <configSections><section name=""ConfiguracionBackups"" type=""Alpha.Backups.Configuracion.ConfiguracionBackups, AlphaBackupsConfiguracion"" /></configSections>
   <ConfiguracionBackups minutosTimeout=""1"" rutaArchivosBackup=""" + Carpeta + @""" direccionEmailDesde=""desde@localhost"" direccionEmailErrores=""errores@localhost"" nombreEquipo=""EQUIPO-PRUEBA"">" + conexiones + @"</ConfiguracionBackups>
   <system.net><mailSettings><smtp><network host=""127.0.0.1"" port=""" + PuertoSmtp + @""" /></smtp></mailSettings></system.net>
 </configuration>");
+        }
+
+        public int Ejecutar(string conexiones)
+        {
+            Configurar(conexiones);
             var inicio = new ProcessStartInfo("mono", "\"" + Path.Combine(App, "AlphaBackupsApp.exe") + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             inicio.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(Carpeta, "local");
             using (var proceso = Process.Start(inicio))
