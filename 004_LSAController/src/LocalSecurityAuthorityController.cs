@@ -183,7 +183,7 @@ namespace LSAController
                     wnError = LsaNtStatusToWinError(errorCode);
                     if (wnError != 0)
                     {
-                        errorMessage = string.Format("LsaAddAccountRights failed: {0}", wnError);
+                        errorMessage = string.Format("LsaEnumerateAccountRights failed: {0}", wnError);
                     }
 
                     // The rights come back as a packed array of LSA_UNICODE_STRING. The cursor
@@ -196,8 +196,8 @@ namespace LSAController
                         userRight =
                             (LSA_UNICODE_STRING)
                             Marshal.PtrToStructure(new System.IntPtr(cursor), typeof (LSA_UNICODE_STRING));
-                        // The string is read up to a terminating null, not up to userRight.Length.
-                        string right = Marshal.PtrToStringAuto(userRight.Buffer);
+                        // UTF-16 text, read up to userRight.Length, which counts bytes.
+                        string right = Marshal.PtrToStringUni(userRight.Buffer, userRight.Length / 2);
                         rights.Add(right);
                         cursor += Marshal.SizeOf(userRight);
                     }
