@@ -41,12 +41,12 @@ namespace Alpha.Backups.Configuracion
             set { base["rutaArchivo"] = value; }
         }
 
-        [ConfigurationProperty("tipo", IsRequired = false)]
+        [ConfigurationProperty("tipo", IsRequired = false, DefaultValue = TipoConexionAccess.Otro)]
         public TipoConexionAccess Tipo
         {
             get
             {
-                // Falls back to Otro whenever the stored value is null.
+                // Without the attribute the value is its default, Otro.
                 if (base["tipo"] == null)
                     return TipoConexionAccess.Otro;
                 

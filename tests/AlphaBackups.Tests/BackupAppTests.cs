@@ -55,7 +55,7 @@ namespace Alpha.Backups.Tests
             int salida = programa.Ejecutar("<conexionesAccess>"
                 + "<conexion nombreDb=\"sintia\" rutaArchivo=\"" + sintia + "\" tipo=\"Sintia\" />"
                 + "<conexion nombreDb=\"ventas\" rutaArchivo=\"" + ventas + "\" tipo=\"Sintia\" />"
-                + "<conexion nombreDb=\"otro\" rutaArchivo=\"" + otro + "\" tipo=\"Otro\" /></conexionesAccess>");
+                + "<conexion nombreDb=\"otro\" rutaArchivo=\"" + otro + "\" /></conexionesAccess>");
 
             Assert.Equal(0, salida);
             Assert.Equal("virtualstore", Zip(programa, "Sintia", "sintia.mdb"));
