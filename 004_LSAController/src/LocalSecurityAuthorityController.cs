@@ -104,6 +104,11 @@ namespace LSAController
         /// </summary>
         private const int Access = 8191;
 
+        /// <summary>
+        /// What LsaEnumerateAccountRights returns for an account that holds no rights.
+        /// </summary>
+        private const int STATUS_OBJECT_NAME_NOT_FOUND = unchecked((int)0xC0000034);
+
         [DllImport("advapi32.dll", EntryPoint = "LsaOpenPolicy")]
         static extern uint LsaOpenPolicy(ref LSA_UNICODE_STRING SystemName, ref LSA_OBJECT_ATTRIBUTES ObjectAttributes,
             int DesiredAccess, out System.IntPtr PolicyHandle);
@@ -133,6 +138,9 @@ namespace LSAController
         [DllImport("advapi32.dll", EntryPoint = "LsaNtStatusToWinError")]
         private static extern int LsaNtStatusToWinError(int status);
 
+        [DllImport("advapi32.dll", EntryPoint = "LsaFreeMemory")]
+        private static extern int LsaFreeMemory(System.IntPtr Buffer);
+
         [DllImport("advapi32.dll", EntryPoint = "LsaEnumerateAccountRights", SetLastError = true)]
         private static extern int LsaEnumerateAccountRights(
             System.IntPtr PolicyHandle, 
@@ -155,11 +163,11 @@ namespace LSAController
             LookupAccountName("", accountName, pSid, ref cbSid, referencedDomainName, ref cbReferencedDomainName, ref use);
             referencedDomainName = new StringBuilder(cbReferencedDomainName);
             // If the name cannot be resolved, cbSid stays 0 and the second lookup fails. The error
-            // is then reported through GetLastError.
+            // is then reported through the last Win32 error.
             pSid = Marshal.AllocHGlobal(cbSid);
             if (!LookupAccountName(string.Empty, accountName, pSid, ref cbSid, referencedDomainName, ref cbReferencedDomainName, ref use))
             {
-                wnError = GetLastError();
+                wnError = Marshal.GetLastWin32Error();
                 errorMessage = "LookupAccountName failed: " + wnError;
             }
             else
@@ -172,7 +180,7 @@ namespace LSAController
                 uint ret = LsaOpenPolicy(ref systemName, ref objAttrs, Access, out policyHandle);
                 // LsaOpenPolicy returns an NTSTATUS. Only the converted Win32 code is compared
                 // with zero and reported.
-                wnError = LsaNtStatusToWinError(System.Convert.ToInt32(ret));
+                wnError = LsaNtStatusToWinError(unchecked((int)ret));
                 if (wnError != 0)
                 {
                     errorMessage = string.Format("OpenPolicy failed: {0}.", wnError);
@@ -180,7 +188,8 @@ namespace LSAController
                 else
                 {
                     int errorCode = LsaEnumerateAccountRights(policyHandle, pSid, out tempRights, out countOfRights);
-                    wnError = LsaNtStatusToWinError(errorCode);
+                    // An account that holds no rights has none to list, which is not a failure.
+                    wnError = errorCode == STATUS_OBJECT_NAME_NOT_FOUND ? 0 : LsaNtStatusToWinError(errorCode);
                     if (wnError != 0)
                     {
                         errorMessage = string.Format("LsaEnumerateAccountRights failed: {0}", wnError);
@@ -202,13 +211,12 @@ namespace LSAController
                         cursor += Marshal.SizeOf(userRight);
                     }
 
+                    LsaFreeMemory(tempRights);
                     LsaClose(policyHandle);
                 }
-
-                // The SID buffer is released only on this path. When the lookup fails, the
-                // allocation is left as it is.
-                FreeSid(pSid);
             }
+
+            Marshal.FreeHGlobal(pSid);
 
             // Every failure path leaves wnError nonzero. A failure anywhere in the chain therefore
             // surfaces here with the last error text.
@@ -249,7 +257,7 @@ namespace LSAController
             // Second call of the function with the referencedDomainName and pSid initialized.
             if (!LookupAccountName("", accountName, pSid, ref cbSid, referencedDomainName, ref cbReferencedDomainName, ref use))
             {
-                wnError = GetLastError();
+                wnError = Marshal.GetLastWin32Error();
                 errorMessage = string.Format("LookupAccountName failed: {0}", wnError);
             }
             else
@@ -259,7 +267,7 @@ namespace LSAController
                 LSA_OBJECT_ATTRIBUTES objAttrs = CreateLSAObject();
                 // An empty systemName opens the policy of the local machine.
                 uint ret = LsaOpenPolicy(ref systemName, ref objAttrs, Access, out policyHandle);
-                wnError = LsaNtStatusToWinError(System.Convert.ToInt32(ret));
+                wnError = LsaNtStatusToWinError(unchecked((int)ret));
                 if (wnError != 0)
                 {
                     errorMessage = string.Format("OpenPolicy failed: {0} ", wnError);
@@ -283,11 +291,12 @@ namespace LSAController
                         errorMessage = string.Format("LsaAddAccountRights failed: {0}", wnError);
                     }
 
+                    Marshal.FreeHGlobal(userRights[0].Buffer);
                     LsaClose(policyHandle);
                 }
-
-                FreeSid(pSid);
             }
+
+            Marshal.FreeHGlobal(pSid);
 
             if (wnError > 0)
             {

@@ -2,8 +2,10 @@
  * Stand-in for the entries of Windows' advapi32 and kernel32 that LSAController imports, so that
  * it runs on Linux under Mono. Accounts are this machine's (getpwnam), each with a SID built from
  * its uid; the rights granted are kept per SID in memory for the life of the process.
- * Built as libadvapi32.so; libkernel32.so links to it, so GetLastError reads the same value.
+ * Built as libadvapi32.so; libkernel32.so links to it, so GetLastError reads the same value. Mono
+ * takes a call's last error (SetLastError = true) from errno, so errno is set to it too.
  */
+#include <errno.h>
 #include <pwd.h>
 #include <stdlib.h>
 #include <string.h>
@@ -22,6 +24,7 @@ typedef struct Derecho {
 
 #define LARGO_SID 16
 #define STATUS_OBJECT_NAME_NOT_FOUND 0xC0000034
+#define STATUS_ACCESS_DENIED 0xC0000022
 
 static int ultimoError;
 static Derecho *derechos;
@@ -34,12 +37,12 @@ int LookupAccountName(const char *sistema, const char *cuenta, unsigned char *si
 {
     char equipo[256] = "";
     struct passwd *usuario = getpwnam(cuenta);
-    if (usuario == NULL) { ultimoError = 1332; return 0; }
+    if (usuario == NULL) { errno = ultimoError = 1332; return 0; }
     gethostname(equipo, sizeof equipo - 1);
     if (*cbSid < LARGO_SID || *cbDominio < (int)strlen(equipo) + 1) {
         *cbSid = LARGO_SID;
         *cbDominio = strlen(equipo) + 1;
-        ultimoError = 122;
+        errno = ultimoError = 122;
         return 0;
     }
     unsigned char cabecera[8] = { 1, 2, 0, 0, 0, 0, 0, 5 };
@@ -57,17 +60,18 @@ int IsValidSid(unsigned char *sid) { return sid != NULL && sid[0] == 1 && sid[1]
 
 void FreeSid(void *sid) { free(sid); }
 
+/* As on Windows, only an administrator (here root) may open the policy with these rights. */
 unsigned int LsaOpenPolicy(void *sistema, void *atributos, int acceso, void **politica)
 {
     *politica = &derechos;
-    return 0;
+    return geteuid() == 0 ? 0 : STATUS_ACCESS_DENIED;
 }
 
 int LsaClose(void *politica) { return 0; }
 
 int LsaNtStatusToWinError(unsigned int estado)
 {
-    return estado == 0 ? 0 : estado == STATUS_OBJECT_NAME_NOT_FOUND ? 2 : 317;
+    return estado == 0 ? 0 : estado == STATUS_OBJECT_NAME_NOT_FOUND ? 2 : estado == STATUS_ACCESS_DENIED ? 5 : 317;
 }
 
 static int Iguales(Derecho *d, unsigned char *sid, LSA_UNICODE_STRING *nombre)
@@ -94,7 +98,7 @@ int LsaAddAccountRights(void *politica, unsigned char *sid, LSA_UNICODE_STRING *
     return 0;
 }
 
-/* The rights in the order granted, as an array that the caller may keep. */
+/* The rights in the order granted, as an array that the caller frees with LsaFreeMemory. */
 unsigned int LsaEnumerateAccountRights(void *politica, unsigned char *sid, LSA_UNICODE_STRING **nombres, int *cuantos)
 {
     *cuantos = 0;
@@ -105,3 +109,5 @@ unsigned int LsaEnumerateAccountRights(void *politica, unsigned char *sid, LSA_U
     for (Derecho *d = derechos; d != NULL; d = d->siguiente) if (Iguales(d, sid, NULL)) (*nombres)[--i] = d->nombre;
     return 0;
 }
+
+int LsaFreeMemory(void *memoria) { free(memoria); return 0; }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using LSAController;
 using Xunit;
 
@@ -9,6 +10,9 @@ namespace Alpha.Backups.Tests
     /// </summary>
     public class LocalSecurityAuthorityControllerTests
     {
+        [DllImport("libc")]
+        static extern int seteuid(uint euid);
+
         [Fact]
         public void SetRightsOtorgaLosDerechosQueGetRightsDevuelve()
         {
@@ -20,13 +24,23 @@ namespace Alpha.Backups.Tests
         }
 
         [Fact]
-        public void UnaCuentaDesconocidaOSinDerechosLanzaElErrorDeLsa()
+        public void UnaCuentaDesconocidaOUnUsuarioQueNoEsAdministradorLanzaElErrorDeLsa()
         {
             var lsa = new LocalSecurityAuthorityController();
 
             Assert.Contains("LookupAccountName failed: 1332", Assert.Throws<ApplicationException>(() => lsa.SetRights("no-existe", new[] { "SeServiceLogonRight" })).Message);
             Assert.Contains("LookupAccountName failed: 1332", Assert.Throws<ApplicationException>(() => lsa.GetRights("no-existe")).Message);
-            Assert.Contains("LsaEnumerateAccountRights failed: 2", Assert.Throws<ApplicationException>(() => lsa.GetRights("daemon")).Message);
+            Assert.Empty(lsa.GetRights("daemon"));
+            seteuid(65534);
+            try
+            {
+                Assert.Contains("OpenPolicy failed: 5", Assert.Throws<ApplicationException>(() => lsa.GetRights("root")).Message);
+                Assert.Contains("OpenPolicy failed: 5", Assert.Throws<ApplicationException>(() => lsa.SetRight("root", "SeServiceLogonRight")).Message);
+            }
+            finally
+            {
+                seteuid(0);
+            }
         }
     }
 }
