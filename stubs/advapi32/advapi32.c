@@ -1,9 +1,8 @@
 /*
- * Stand-in for the entries of Windows' advapi32 and kernel32 that LSAController imports, so that
+ * Stand-in for the entries of Windows' advapi32 that LSAController calls, so that
  * it runs on Linux under Mono. Accounts are this machine's (getpwnam), each with a SID built from
  * its uid; the rights granted are kept per SID in memory for the life of the process.
- * Built as libadvapi32.so; libkernel32.so links to it, so GetLastError reads the same value. Mono
- * takes a call's last error (SetLastError = true) from errno, so errno is set to it too.
+ * Built as libadvapi32.so. Mono takes a call's last error (SetLastError = true) from errno.
  */
 #include <errno.h>
 #include <pwd.h>
@@ -26,10 +25,7 @@ typedef struct Derecho {
 #define STATUS_OBJECT_NAME_NOT_FOUND 0xC0000034
 #define STATUS_ACCESS_DENIED 0xC0000022
 
-static int ultimoError;
 static Derecho *derechos;
-
-int GetLastError(void) { return ultimoError; }
 
 /* SID S-1-5-21-<uid>: revision 1, two subauthorities, authority 5 (NT). */
 int LookupAccountName(const char *sistema, const char *cuenta, unsigned char *sid, int *cbSid,
@@ -37,12 +33,12 @@ int LookupAccountName(const char *sistema, const char *cuenta, unsigned char *si
 {
     char equipo[256] = "";
     struct passwd *usuario = getpwnam(cuenta);
-    if (usuario == NULL) { errno = ultimoError = 1332; return 0; }
+    if (usuario == NULL) { errno = 1332; return 0; }
     gethostname(equipo, sizeof equipo - 1);
     if (*cbSid < LARGO_SID || *cbDominio < (int)strlen(equipo) + 1) {
         *cbSid = LARGO_SID;
         *cbDominio = strlen(equipo) + 1;
-        errno = ultimoError = 122;
+        errno = 122;
         return 0;
     }
     unsigned char cabecera[8] = { 1, 2, 0, 0, 0, 0, 0, 5 };
