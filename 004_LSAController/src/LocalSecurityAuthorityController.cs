@@ -285,7 +285,7 @@ namespace LSAController
                     // Only one right is granted per call. Granting a right the account already
                     // holds is passed straight to LSA, and its result decides whether this throws.
                     int errorCode = LsaAddAccountRights(policyHandle, pSid, userRights, 1);
-                    wnError = LsaNtStatusToWinError(System.Convert.ToInt32(errorCode));
+                    wnError = LsaNtStatusToWinError(errorCode);
                     if (wnError != 0)
                     {
                         errorMessage = string.Format("LsaAddAccountRights failed: {0}", wnError);
