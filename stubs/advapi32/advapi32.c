@@ -15,13 +15,14 @@ typedef struct {
     unsigned short *Buffer;
 } LSA_UNICODE_STRING;
 
+#define LARGO_SID 16
+
 typedef struct Derecho {
-    unsigned char sid[16];
+    unsigned char sid[LARGO_SID];
     LSA_UNICODE_STRING nombre;
     struct Derecho *siguiente;
 } Derecho;
 
-#define LARGO_SID 16
 #define STATUS_OBJECT_NAME_NOT_FOUND 0xC0000034
 #define STATUS_ACCESS_DENIED 0xC0000022
 
